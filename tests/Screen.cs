@@ -19,9 +19,29 @@ public abstract class Screen : IDisposable
         gui.Update();
     }
 
+    // Presses a button and gives the stacks by place as name count/quality@xy, and the log.
+    protected (string, string) Press(string button, Inventory inventory = null)
+    {
+        Game.Button(gui, button).onClick.Invoke();
+        return (string.Join(" ", (inventory ?? pack).GetAllItems().OrderBy(item => item.m_gridPos.y).ThenBy(item => item.m_gridPos.x)
+            .Select(item => $"{item.m_shared.m_name}{item.m_stack}/{item.m_quality}@{item.m_gridPos.x}{item.m_gridPos.y}")), log.ToString());
+    }
+
     public void Dispose()
     {
         Sort.Unload();
+        ExtraSlots.API.Height = () => 0;
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+    }
+}
+
+namespace ExtraSlots
+{
+    // The Extra Slots mod's API, answering as if the mod were absent unless a test sets it.
+    public static class API
+    {
+        public static Func<int> Height = () => 0;
+
+        public static int GetInventoryHeightPlayer() => Height();
     }
 }
