@@ -24,11 +24,9 @@ public static class Game
         if (lines[true].Any())
             gui.m_currentContainer = new Container(chest);
 
-        Plugin();
+        var plugin = Plugin();
         gui.Update();
-        var made = new[] { "sort", "heavy" }.Select(name => Button(gui, name)).Where(button => button != null)
-            .Select(button => $"{button.gameObject.name} \"{button.gameObject.GetComponentInChildren<TMP_Text>(true).text}\"");
-        Console.WriteLine("buttons made: " + (made.Any() ? string.Join(", ", made) : "none"));
+        Console.WriteLine("buttons made: " + Buttons(gui));
         foreach (var name in words.Skip(1))
         {
             var button = Button(gui, name);
@@ -37,6 +35,16 @@ public static class Game
             Show("pack", pack);
             Show("chest", chest);
         }
+        // BepInEx destroys the plug-in when the game quits or reloads it.
+        UnityEngine.Object.Destroy(plugin);
+        gui.Update();
+        Console.WriteLine("buttons after the plug-in is destroyed: " + Buttons(gui));
+    }
+
+    private static string Buttons(InventoryGui gui)
+    {
+        var made = new[] { "sort", "heavy" }.Select(name => Button(gui, name)?.gameObject.name).OfType<string>();
+        return made.Any() ? string.Join(", ", made) : "none";
     }
 
     // The game's inventory screen, shown, with its take-all button on the container panel.

@@ -83,11 +83,10 @@ public class Inventory(int width, int height)
 
     public bool ContainsItem(ItemDrop.ItemData item) => m_inventory.Contains(item);
 
-    public bool RemoveItem(ItemDrop.ItemData item)
+    public void RemoveItem(ItemDrop.ItemData item)
     {
-        var removed = m_inventory.Remove(item);
+        m_inventory.Remove(item);
         Changed();
-        return removed;
     }
 
     public void Changed() => m_totalWeight = m_inventory.Sum(item => item.GetWeight());

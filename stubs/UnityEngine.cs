@@ -51,12 +51,10 @@ public sealed class GameObject : Object
 
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-    // Itself first, then its children.
+    // Itself first, then its children; every caller asks for the inactive ones too.
     public T GetComponentInChildren<T>(bool includeInactive) =>
-        !includeInactive && !activeSelf
-            ? default
-            : GetComponent<T>() ?? transform.children.Select(child => child.gameObject.GetComponentInChildren<T>(includeInactive))
-                .FirstOrDefault(found => found != null);
+        GetComponent<T>() ?? transform.children.Select(child => child.gameObject.GetComponentInChildren<T>(includeInactive))
+            .FirstOrDefault(found => found != null);
 
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 

@@ -1,4 +1,3 @@
-using Belvodex;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -24,15 +23,26 @@ public class PluginTests : Screen
             Assert.False(made.transform.Find("gamepad_hint").gameObject.activeSelf);
         }
 
-        Game.Button(gui, "sort").onClick.Invoke();
-        Assert.Contains("sort: 0 stacks", log.ToString());
-        Assert.DoesNotContain("take-all", log.ToString());
+        var said = Press("sort");
+        Assert.Contains("sort: 0 stacks", said);
+        Assert.DoesNotContain("take-all", said);
+    }
+
+    [Fact]
+    public void DestroyingThePluginTakesItsButtonsAwayUntilANewOneIsCreated()
+    {
+        UnityEngine.Object.Destroy(plugin);
+        gui.Update();
+        Assert.True(Game.Button(gui, "sort") == null && Game.Button(gui, "heavy") == null);
+        plugin = Game.Plugin();
+        gui.Update();
+        Assert.True(Game.Button(gui, "sort") != null && Game.Button(gui, "heavy") != null);
     }
 
     [Fact]
     public void DedicatedServerMakesNoButton()
     {
-        Sort.Unload();
+        UnityEngine.Object.Destroy(plugin);
         SystemInfo.graphicsDeviceType = GraphicsDeviceType.Null;
         plugin = Game.Plugin();
         SystemInfo.graphicsDeviceType = GraphicsDeviceType.Vulkan;

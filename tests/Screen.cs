@@ -1,4 +1,3 @@
-using Belvodex;
 using UnityEngine;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,17 +18,21 @@ public abstract class Screen : IDisposable
         gui.Update();
     }
 
-    // Presses a button and gives the stacks by place as name count/quality@xy, and the log.
-    protected (string, string) Press(string button, Inventory inventory = null)
+    // Presses a button and gives the log.
+    protected string Press(string button)
     {
         Game.Button(gui, button).onClick.Invoke();
-        return (string.Join(" ", (inventory ?? pack).GetAllItems().OrderBy(item => item.m_gridPos.y).ThenBy(item => item.m_gridPos.x)
-            .Select(item => $"{item.m_shared.m_name}{item.m_stack}/{item.m_quality}@{item.m_gridPos.x}{item.m_gridPos.y}")), log.ToString());
+        return log.ToString();
     }
+
+    // The stacks by place, as name count/quality@xy.
+    protected static string Layout(Inventory inventory) =>
+        string.Join(" ", inventory.GetAllItems().OrderBy(item => item.m_gridPos.y).ThenBy(item => item.m_gridPos.x)
+            .Select(item => $"{item.m_shared.m_name}{item.m_stack}/{item.m_quality}@{item.m_gridPos.x}{item.m_gridPos.y}"));
 
     public void Dispose()
     {
-        Sort.Unload();
+        UnityEngine.Object.Destroy(plugin);
         ExtraSlots.API.Height = () => 0;
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
     }

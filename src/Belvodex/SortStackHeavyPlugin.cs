@@ -17,4 +17,7 @@ public class SortStackHeavyPlugin : BaseUnityPlugin
         if (!host.IsDedicatedServer)
             Sort.Load(host);
     }
+
+    // Unity calls this when BepInEx destroys the plug-in, as on a reload.
+    private void OnDestroy() => Sort.Unload();
 }
