@@ -73,7 +73,8 @@ public static class Game
     }
 
     public static Button Button(InventoryGui gui, string name) =>
-        (name == "sort" ? gui.m_player.Find("bf_sort") : gui.m_container.Find("bf_stack_heavy"))?.gameObject.GetComponent<Button>();
+        (name == "sort" ? gui.m_player.Find("bf_sort") : name == "heavy" ? gui.m_container.Find("bf_stack_heavy") : null)
+            ?.gameObject.GetComponent<Button>();
 
     public static ItemDrop.ItemData Stack(string name, int count, int max, float weight, int x, int y, int quality = 1,
                                           bool equipped = false) =>
