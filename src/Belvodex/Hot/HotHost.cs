@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using BepInEx;
 using BepInEx.Logging;
 using HarmonyLib;
 using UnityEngine;
