@@ -18,7 +18,7 @@ public static class Sort
     /// Both names are looked up by nothing shown; they only set the copied buttons apart from the
     /// original take all button.
     /// </summary>
-    private const string Name = "bf_sort";
+    private const string SortName = "bf_sort";
     private const string HeavyName = "bf_stack_heavy";
     /// <summary>
     /// Stack heavy stops moving stacks once the total weight is under this, so a total of 120 stops
@@ -27,8 +27,8 @@ public static class Sort
     private const float Light = 100f;
 
     private static HotHost host;
-    private static GameObject button;
-    private static GameObject heavy;
+    private static GameObject sortButton;
+    private static GameObject heavyButton;
 
     public static void Load(HotHost from)
     {
@@ -41,14 +41,14 @@ public static class Sort
 
     public static void Unload()
     {
-        if (button != null)
-            UnityEngine.Object.Destroy(button);
+        if (sortButton != null)
+            UnityEngine.Object.Destroy(sortButton);
         // The fields are cleared even when already destroyed, so a later Load and Tick build fresh
         // buttons.
-        button = null;
-        if (heavy != null)
-            UnityEngine.Object.Destroy(heavy);
-        heavy = null;
+        sortButton = null;
+        if (heavyButton != null)
+            UnityEngine.Object.Destroy(heavyButton);
+        heavyButton = null;
         host = null;
     }
 
@@ -59,14 +59,14 @@ public static class Sort
         if (host == null || !InventoryGui.IsVisible() ||
             __instance.m_takeAllButton == null)
             return;
-        if (button == null)
-            button = Make(
-                __instance, __instance.m_player, Name, "Sort", ByWeight,
+        if (sortButton == null)
+            sortButton = Make(
+                __instance, __instance.m_player, SortName, "Sort", ByWeight,
                 new Vector2(32f, 5f));
 
         // The container panel gets the second button once it exists.
-        if (heavy == null && __instance.m_container != null)
-            heavy = Make(
+        if (heavyButton == null && __instance.m_container != null)
+            heavyButton = Make(
                 __instance, __instance.m_container, HeavyName, "Stack heavy",
                 StackHeavy, new Vector2(32f, 138f));
     }
