@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Belvodex;
 
-//    Two buttons copied from the game's take all button: one sorts the pack
+// Two buttons copied from the game's take all button: one sorts the pack
 // by weight, the other moves the heaviest stacks into the open container
 // until what the player carries is below the limit.
 public static class Sort
@@ -150,7 +150,7 @@ public static class Sort
             $"sort: {stacks.Count} stacks by weight in rows 1 to {rows - 1} of {inventory.GetHeight()}, {rest} stacks went into others");
     }
 
-    //    Partial stacks of the same item are folded into one another, the
+    // Partial stacks of the same item are folded into one another, the
     // fullest first, up to the maximum stack size. Emptied stacks are removed
     // and counted.
     private static int Join(Inventory inventory, int rows)
@@ -201,7 +201,7 @@ public static class Sort
         one.m_customData.All(pair =>
             other.m_customData.TryGetValue(pair.Key, out var value) && value == pair.Value);
 
-    //    Unequipped stacks from the backpack rows go into the open container,
+    // Unequipped stacks from the backpack rows go into the open container,
     // heaviest first, until the carried weight is below the limit.
     private static void StackHeavy()
     {
