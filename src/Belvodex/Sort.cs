@@ -136,7 +136,7 @@ public static class Sort
         // so nothing is joined or moved.
         var rows = Math.Min(inventory.GetHeight(), BackpackRows(inventory.GetHeight()));
         // Joining comes first so stacks emptied by it are gone before positions are handed out.
-        var rest = Join(inventory, rows);
+        var joined = Join(inventory, rows);
         var stacks = inventory.GetAllItems()
             .Where(item => item.m_gridPos.y >= 1 && item.m_gridPos.y < rows)
             .OrderByDescending(item => item.GetWeight())
@@ -147,7 +147,7 @@ public static class Sort
             stacks[at].m_gridPos = new Vector2i(at % width, 1 + at / width);
         inventory.Changed();
         host.Log.LogInfo(
-            $"sort: {stacks.Count} stacks by weight in rows 1 to {rows - 1} of {inventory.GetHeight()}, {rest} stacks went into others");
+            $"sort: {stacks.Count} stacks by weight in rows 1 to {rows - 1} of {inventory.GetHeight()}, {joined} stacks went into others");
     }
 
     // Partial stacks of the same item are folded into one another, the
@@ -246,17 +246,17 @@ public static class Sort
             var api = AppDomain.CurrentDomain.GetAssemblies()
                                .Select(mod => mod.GetType("ExtraSlots.API"))
                                .FirstOrDefault(found => found != null);
-            var rows = api?.GetMethod("GetInventoryHeightPlayer",
-                                      BindingFlags.Public | BindingFlags.Static);
+            var getHeight = api?.GetMethod("GetInventoryHeightPlayer",
+                                           BindingFlags.Public | BindingFlags.Static);
             // A height of 1 or less would leave no backpack rows, so it is ignored in favor of the
             // full height.
-            if (rows != null && rows.Invoke(null, null) is int shown && shown > 1)
+            if (getHeight != null && getHeight.Invoke(null, null) is int shown && shown > 1)
                 return shown;
         }
-        catch (Exception read)
+        catch (Exception error)
         {
             host.Log.LogWarning(
-                $"sort: Extra Slots did not say its rows, nothing is sorted: {read.Message}");
+                $"sort: Extra Slots did not say its rows, nothing is sorted: {error.Message}");
             return 0;
         }
 
