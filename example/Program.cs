@@ -15,13 +15,13 @@ public static class Game
         var gui = Screen();
         var pack = (Player.m_localPlayer = new Player()).GetInventory();
         var chest = new Inventory(8, 2);
-        var lines = File.ReadLines(words[0]).Select(line => line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+        var stacks = File.ReadLines(words[0]).Select(line => line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
             .Where(line => line.Length == 9).ToLookup(line => line[0] == "chest", line => Stack(
                 line[3], int.Parse(line[4]), int.Parse(line[5]), float.Parse(line[6], CultureInfo.InvariantCulture),
                 int.Parse(line[1]), int.Parse(line[2]), int.Parse(line[7]), line[8] == "yes"));
-        Fill(pack, [.. lines[false]]);
-        Fill(chest, [.. lines[true]]);
-        if (lines[true].Any())
+        Fill(pack, [.. stacks[false]]);
+        Fill(chest, [.. stacks[true]]);
+        if (stacks[true].Any())
             gui.m_currentContainer = new Container(chest);
 
         var plugin = Plugin();
